@@ -1,0 +1,45 @@
+using Lab5Games;
+using System;
+using UnityEngine;
+
+namespace EvnoLor.GameEnd
+{
+    [CreateAssetMenuAttribute]
+    public class RewardCalcuator : ScriptableObject
+    {
+
+        [Serializable]
+        public class RewardData
+        {
+            public int gateValue;
+        }
+
+
+        [SerializeField]
+        private RewardData[] _rewardDatas;
+
+        [SerializeField]
+        private int _step;
+
+        public int Step { get => _step;}
+
+        public float Calcuate(float reward_id)
+        {
+            return Mathf.RoundToInt(Mathf.Sqrt(reward_id)) * 0.2f * (reward_id * 5f) + 5f;
+        }
+
+        public RewardData GetRewardData(int reward_id)
+        {
+            try
+            {
+                return _rewardDatas[reward_id];
+            }
+            catch
+            {
+                DebugEx.Log(ELogType.Error, $"reward Id= {reward_id}, totalRewards= {_rewardDatas.Length}.");
+                return null;
+            }
+            
+        }
+    }
+}
