@@ -26,7 +26,7 @@ namespace EvnoLor.UI
 		}
 		
 		
-		public void SetLevel(int level, bool withAnimation)
+		public void SetLevel(int level, bool animate = true)
 		{
 			if (_flagObj==null)
 			{
@@ -43,7 +43,7 @@ namespace EvnoLor.UI
 			
 			if (_flagObj!=null)
 			{
-				_flagObj.SetLevel(level, withAnimation);
+				_flagObj.SetLevel(level, animate);
 			}
 		}
 		

@@ -59,8 +59,8 @@ namespace EvnoLor.Battle
                 var keepCount = Mathf.CeilToInt(Mathf
                     .Lerp(0, enemyGroup.EnemyCount, (float)remainDiff / enemyGroup.Level));
                 
-                player.DestroyFollowers(player.FollowerCount);
-                enemyGroup.DestoryEnemies(enemyGroup.EnemyCount - keepCount);
+                player.DestroyFollowers(player.FollowerCount, characterDestroyTime);
+                enemyGroup.DestoryEnemies(enemyGroup.EnemyCount - keepCount, characterDestroyTime);
                 player.levelDisplay.SetLevel(0, animate: false);
                 enemyGroup.levelDisplay.SetLevel(remainDiff, animate: false);
                 

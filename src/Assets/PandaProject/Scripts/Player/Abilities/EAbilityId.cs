@@ -1,0 +1,9 @@
+namespace EvnoLor.Player.Abilities
+{
+    public enum EAbilityId
+    {
+        IncreaseFollowers,
+        Invisible,
+        SpeedUp,
+    }
+}

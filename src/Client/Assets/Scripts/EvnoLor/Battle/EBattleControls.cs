@@ -1,0 +1,9 @@
+namespace data
+{
+    public enum EBattleControls
+    {
+        Rush,
+        Fight,
+        Result,
+    }
+}
