@@ -40,7 +40,12 @@ namespace UnityEngine
 
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject, new() => new T { name = typeof(T).Name };
+        public static T CreateInstance<T>() where T : ScriptableObject, new()
+        {
+            var asset = new T { name = typeof(T).Name };
+            Engine.InitSerialized(asset);
+            return asset;
+        }
     }
 
     public sealed class GameObject : Object
@@ -96,6 +101,7 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => m_Components.OfType<T>().FirstOrDefault();
+        public T[] GetComponents<T>() => m_Components.OfType<T>().ToArray();
         public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)

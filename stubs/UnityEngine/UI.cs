@@ -6,6 +6,7 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
 
+    [System.Serializable]
     public class UnityEvent
     {
         private readonly List<UnityAction> m_Listeners = new List<UnityAction>();

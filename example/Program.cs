@@ -1,0 +1,44 @@
+// The start: a console host that does Unity's part. It registers and builds the scenes, loads Boot and runs frames
+// of 1/60 s as the player's finger and eyes type them: stick X Y, run N, tap NAME, look, quit.
+using System;
+using System.Globalization;
+
+namespace Example
+{
+    public static class Program
+    {
+        public static void Main()
+        {
+            Scenes.Register();
+            Scenes.Start();
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                if (words.Length == 0) continue;
+                switch (words[0])
+                {
+                    case "stick" when words.Length == 3:
+                        if (!Host.Stick(Number(words[1]), Number(words[2]))) Console.WriteLine("no joystick in this scene");
+                        break;
+                    case "run" when words.Length == 2:
+                        Host.Run(int.Parse(words[1]));
+                        break;
+                    case "tap" when words.Length == 2:
+                        if (!Host.Tap(words[1])) Console.WriteLine($"no active button {words[1]}");
+                        break;
+                    case "look":
+                        Console.Write(Host.Look());
+                        break;
+                    case "quit":
+                        return;
+                    default:
+                        Console.WriteLine("commands: stick X Y | run N | tap NAME | look | quit");
+                        break;
+                }
+            }
+        }
+
+        private static float Number(string word) => float.Parse(word, CultureInfo.InvariantCulture);
+    }
+}
