@@ -81,7 +81,7 @@ namespace ByteDance.Union
     public class LightGameSDK
     {
         private const int NO_SERVICE = -1;
-        private static bool s_Initialized;
+        internal static bool s_Initialized;
         private readonly List<ILGSdkInitCallback> m_InitCallbacks = new List<ILGSdkInitCallback>();
         private ILGAntiAddictionGlobalCallback m_AntiAddiction;
 
@@ -115,7 +115,7 @@ namespace ByteDance.Union
 
     public static class LightGameSdkHelper
     {
-        public static readonly LightGameSDK LightGameSDK = new LightGameSDK();
+        public static LightGameSDK LightGameSDK { get; internal set; } = new LightGameSDK();
     }
 
     public static class ApmAgent
