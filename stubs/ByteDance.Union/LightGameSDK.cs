@@ -24,12 +24,9 @@ namespace ByteDance.Union
     {
         public enum LoginMode { NORMAL }
 
-        public string appId;
-
         public class Builder
         {
-            private readonly LightGameConfig m_Config = new LightGameConfig();
-            public Builder AppID(string appId) { m_Config.appId = appId; return this; }
+            public Builder AppID(string appId) => this;
             public Builder AppName(string name) => this;
             public Builder AppCompanyName(string name) => this;
             public Builder AppPrivacyTime(PrivacyTime start, PrivacyTime end) => this;
@@ -40,7 +37,7 @@ namespace ByteDance.Union
             public Builder EnableFloatBall(bool enable) => this;
             public Builder ShowDefaultLogo(bool show) => this;
             public Builder RequestNickSystem(bool request) => this;
-            public LightGameConfig Build() => m_Config;
+            public LightGameConfig Build() => new LightGameConfig();
         }
     }
 

@@ -19,7 +19,6 @@ namespace UnityEngine
 
         public virtual string name { get => m_Name; set => m_Name = value; }
         public int GetInstanceID() => m_InstanceId;
-        public override string ToString() => name;
 
         private static bool IsNull(Object o) => ReferenceEquals(o, null) || o.m_Destroyed;
         public static bool operator ==(Object a, Object b) => IsNull(a) ? IsNull(b) : !IsNull(b) && ReferenceEquals(a, b);
@@ -71,7 +70,6 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public bool activeSelf => m_ActiveSelf;
         public bool activeInHierarchy => m_ActiveSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-        public Engine.SceneData scene => m_Scene;
 
         internal void Attach(Component c) { c.m_GameObject = this; m_Components.Add(c); }
 
@@ -127,13 +125,6 @@ namespace UnityEngine
             return default;
         }
 
-        public void SendMessage(string methodName, object value = null)
-        {
-            foreach (var c in m_Components.ToArray()) Engine.Send(c, methodName, value);
-        }
-
-        public bool CompareTag(string value) => tag == value;
-
         public static GameObject FindGameObjectWithTag(string tag) =>
             Engine.LiveObjects().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
     }
@@ -153,7 +144,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => m_GameObject.GetComponentInParent<T>();
-        public bool CompareTag(string value) => m_GameObject.CompareTag(value);
     }
 
     public class Behaviour : Component
@@ -174,7 +164,7 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         [SerializeField] private Vector3 m_LocalPosition;
         [SerializeField] private Quaternion m_LocalRotation = Quaternion.identity;
@@ -183,9 +173,7 @@ namespace UnityEngine
         internal readonly List<Transform> m_Children = new List<Transform>();
 
         public Transform parent { get => m_Parent; set => SetParent(value, true); }
-        public int childCount => m_Children.Count;
         public Transform GetChild(int index) => m_Children[index];
-        public IEnumerator GetEnumerator() => m_Children.ToList().GetEnumerator();
 
         public Vector3 localPosition { get => m_LocalPosition; set => m_LocalPosition = value; }
         public Quaternion localRotation { get => m_LocalRotation; set => m_LocalRotation = value; }
@@ -207,7 +195,6 @@ namespace UnityEngine
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 forward => rotation * Vector3.forward;
         public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
 
         public Vector3 TransformPoint(Vector3 p) => rotation * Vector3.Scale(lossyScale, p) + position;
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
