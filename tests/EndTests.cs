@@ -48,6 +48,7 @@ namespace Game.Tests
             Assert.Equal(21, PlayerPrefs.GetInt(Globals.PLAYERPREFS_COIN));
             Assert.Equal(new[] { "2", "4", "6", "8" }, Object.FindObjectsOfType<Trunk>().Select(t => t.textMesh.text));
             Assert.Equal("10", gui.txtCoin.text);
+            Assert.Same(Object.FindObjectOfType<GameEndManager>().cameraFollow, Object.FindObjectOfType<CinemachineVirtualCamera>().Follow);
 
             Assert.True(Host.Tap("btnCollect"));
             Host.Run(240);
