@@ -127,17 +127,26 @@ namespace ByteDance.Union
 
     public enum LGAdResult { Fail, Watched, Quit }
 
-    /// <summary>A rewarded video ad unit. There is no ad network here: an ad fails unless a test's own call sets the next result.</summary>
-    public class LGRewardedVideoAd
+    /// <summary>An ad unit. There is no ad network here: an ad fails unless a test's own call sets the next result.</summary>
+    public abstract class LGVideoAd
     {
         private LGAdResult m_Next;
 
         public void SetNextResult(LGAdResult result) => m_Next = result;
 
-        public void Show(Action<bool> onClose, Action onQuit, Action onShow, Action onFail)
+        protected LGAdResult TakeNext()
         {
             var result = m_Next;
             m_Next = LGAdResult.Fail;
+            return result;
+        }
+    }
+
+    public class LGRewardedVideoAd : LGVideoAd
+    {
+        public void Show(Action<bool> onClose, Action onQuit, Action onShow, Action onFail)
+        {
+            var result = TakeNext();
             if (result == LGAdResult.Fail) { onFail(); return; }
             onShow();
             if (result == LGAdResult.Quit) onQuit();
@@ -145,17 +154,11 @@ namespace ByteDance.Union
         }
     }
 
-    /// <summary>A fullscreen video ad unit, as the rewarded one.</summary>
-    public class LGFullScreenVideoAd
+    public class LGFullScreenVideoAd : LGVideoAd
     {
-        private LGAdResult m_Next;
-
-        public void SetNextResult(LGAdResult result) => m_Next = result;
-
         public void Show(Action onClose, Action onQuit, Action onFail)
         {
-            var result = m_Next;
-            m_Next = LGAdResult.Fail;
+            var result = TakeNext();
             if (result == LGAdResult.Fail) onFail();
             else if (result == LGAdResult.Quit) onQuit();
             else onClose();
