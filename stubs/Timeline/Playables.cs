@@ -28,7 +28,7 @@ namespace UnityEngine.Playables
 
     internal sealed class GraphState
     {
-        public bool valid = true, playing = true;
+        public bool live = true;
     }
 
     public struct Playable
@@ -55,8 +55,8 @@ namespace UnityEngine.Playables
     public struct PlayableGraph
     {
         internal GraphState m_State;
-        public bool IsValid() => m_State != null && m_State.valid;
-        public bool IsPlaying() => IsValid() && m_State.playing;
+        public bool IsValid() => m_State != null && m_State.live;
+        public bool IsPlaying() => IsValid();
     }
 
     public abstract class PlayableAsset : ScriptableObject
@@ -115,8 +115,7 @@ namespace UnityEngine.Playables
         private void End()
         {
             foreach (var s in m_Clips.Where(s => s.started && !s.ended)) { s.ended = true; s.playable.m_Node.behaviour.OnBehaviourPause(s.playable, default); }
-            playableGraph.m_State.playing = false;
-            playableGraph.m_State.valid = false;
+            playableGraph.m_State.live = false;
             foreach (var s in m_Clips) s.playable.m_Node?.behaviour.OnPlayableDestroy(s.playable);
             m_Clips.Clear();
         }
