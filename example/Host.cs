@@ -26,7 +26,8 @@ namespace Example
         public static bool Tap(string name)
         {
             var button = Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.name == name && b.enabled);
-            button?.onClick.Invoke();
+            try { button?.onClick.Invoke(); }
+            catch (System.Exception e) { Engine.Errors.Add(e); System.Console.WriteLine($"Exception in tap {name}: {e}"); }
             return button != null;
         }
 
@@ -44,7 +45,7 @@ namespace Example
             }
             text.AppendLine("objects:");
             var game = typeof(EvnoLor.GameManager).Assembly;
-            foreach (var g in objects.Where(g => !(g.transform is RectTransform) && g.GetComponents<Component>().Any(c => c.GetType().Assembly == game)))
+            foreach (var g in objects.Where(g => !(g.transform is RectTransform) && (g.name.EndsWith("(Clone)") || g.GetComponents<Component>().Any(c => c.GetType().Assembly == game))))
                 text.AppendLine($"  {Path(g)} {g.transform.position}");
             var playing = objects.Where(g => g.GetComponent<PlayableDirector>()?.playableGraph.IsPlaying() == true).Select(g => g.name);
             text.AppendLine("playing: " + string.Join(", ", playing));

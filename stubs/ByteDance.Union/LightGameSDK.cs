@@ -57,7 +57,6 @@ namespace ByteDance.Union
     public interface ILGSdkInitCallback
     {
         void OnInitSuccess();
-        void OniOSSdkInitSuccess(string deviceID, string installID, string ssID, string userUniqueID);
     }
 
     public interface ILGPrivacyPolicyCallback { string[] onUserAgree(); }
@@ -66,13 +65,11 @@ namespace ByteDance.Union
     public interface ILGRealNameVerifiedCallback
     {
         void OnFail(LGSDKBaseResult result);
-        void OnSuc(bool isAdult);
     }
 
     public interface ILGDeviceRealNameVerifiedInfoCallback
     {
         void OnFail(LGSDKBaseResult result);
-        void OnSuc(bool isRealNameVerified, bool isAdult);
     }
 
     public class LightGameSDK

@@ -10,9 +10,8 @@ namespace UnityEngine.InputSystem
         internal static readonly Dictionary<string, object> s_Values = new Dictionary<string, object>();
         private readonly string m_Binding;
 
-        public InputAction(string name = null, string binding = null) { this.name = name; m_Binding = binding; }
+        public InputAction(string name = null, string binding = null) { m_Binding = binding; }
 
-        public string name { get; }
         public bool enabled { get; private set; }
         public void Enable() => enabled = true;
         public void Disable() => enabled = false;
@@ -27,7 +26,7 @@ namespace UnityEngine.InputSystem.Layouts
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
     public sealed class InputControlAttribute : Attribute
     {
-        public string layout { get; set; }
+        public string layout;
     }
 }
 

@@ -128,10 +128,7 @@ namespace UnityEngine.Timeline
 
     public enum ClipCaps { None = 0 }
 
-    public interface ITimelineClipAsset
-    {
-        ClipCaps clipCaps { get; }
-    }
+    public interface ITimelineClipAsset { }
 
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class TrackColorAttribute : Attribute { public TrackColorAttribute(float r, float g, float b) { } }

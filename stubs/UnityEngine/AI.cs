@@ -11,7 +11,7 @@ namespace UnityEngine.AI
         private bool m_IsStopped;
         private Vector3 m_Destination;
 
-        public bool isStopped { get => m_IsStopped; set => m_IsStopped = value; }
+        public bool isStopped { set => m_IsStopped = value; }
         public bool hasPath { get; private set; }
         public bool pathPending => false;
         public Vector3 velocity { get; private set; }
