@@ -110,7 +110,7 @@ namespace Game.Tests
 
         #region Enemy sight and battle
         [Fact]
-        public void Enemy_groups_sort_by_priority_and_cut_their_view_at_obstacles()
+        public void Enemy_groups_sort_by_priority_patrol_sweep_and_cut_their_view_at_obstacles()
         {
             Play.StartLevel();
             Host.Run(30);
@@ -123,25 +123,34 @@ namespace Game.Tests
             Assert.Equal(17, open.Length);
             Assert.All(open.Skip(1), v => Assert.Equal(8f, v.magnitude, 3));
             Assert.Contains(walled, v => v.magnitude > 0f && v.magnitude < 7f);
+
+            Host.Run(60);
+            Assert.Equal(210f, guard.transform.eulerAngles.y, 1);
+            Assert.InRange(patrol.transform.position.x, 13f, 14f);
+            Assert.Equal(90f, patrol.transform.eulerAngles.y, 0);
+            Host.Run(90);
+            Assert.Equal(180f, guard.transform.eulerAngles.y, 1);
+            Assert.Equal(18f, patrol.transform.position.x, 2);
+            Host.Run(90);
+            Assert.InRange(patrol.transform.position.x, 16f, 17.5f);
+            Assert.Equal(270f, patrol.transform.eulerAngles.y, 0);
         }
 
         [Fact]
-        public void Enemies_see_the_player_in_range_in_the_open_while_visible_and_out_of_battle()
+        public void Enemies_see_the_player_in_range_and_angle_in_the_open_and_out_of_battle()
         {
             var player = Play.StartLevel();
             var guard = Play.Find<EnemyGroup>("EnemyGroupA");
             var patrol = Play.Find<EnemyGroup>("EnemyGroupB");
             Assert.IsType<EnemyGuard>(guard.behaviorSystem.Active);
 
+            Play.Teleport(new Vector3(0, 0, 44), 2);
+            Assert.IsType<EnemyGuard>(guard.behaviorSystem.Active);
+
             Play.Teleport(new Vector3(6, 0, 62), 2);
             Assert.IsType<EnemyPatrol>(patrol.behaviorSystem.Active);
 
-            player.states.isVisible = false;
             Play.Teleport(GuardSight, 2);
-            Assert.IsType<EnemyGuard>(guard.behaviorSystem.Active);
-
-            player.states.isVisible = true;
-            Host.Run(2);
             Assert.IsType<EnemyFight>(guard.behaviorSystem.Active);
             Assert.Equal(PlayerController.EPlayerState.Fight, player.State);
 
@@ -192,6 +201,23 @@ namespace Game.Tests
             Assert.True(Host.Tap("btnRetry"));
             Play.NoErrors();
         }
+
+
+        [Fact]
+        public void A_battle_at_equal_levels_is_a_defeat_and_the_followers_die_too()
+        {
+            var player = Play.StartLevel();
+            Play.Teleport(new Vector3(4, 0, 19), 30);
+            Assert.Equal(2, player.Level);
+            var follower = player.Followers[0];
+
+            Play.Teleport(GuardSight, 200);
+
+            Assert.Contains("BattleSystem: Player defeat.", Play.Output);
+            Assert.Equal(0, player.FollowerCount);
+            Assert.True(follower == null);
+            Assert.Equal(PlayerController.EPlayerState.Dead, player.State);
+        }
         #endregion
 
         #region Shops
@@ -232,17 +258,25 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Speed_up_is_timed_and_speeds_the_followers()
+        public void Speed_up_is_timed_and_speeds_the_player_and_the_followers()
         {
             var player = Play.StartLevel();
+            Host.Stick(0, 1);
+            Host.Run(24);
+            Host.Stick(0, 0);
+            float walked = player.transform.position.z;
             Play.Teleport(RecruitSpot, 30);
             var follower = player.Followers[0];
 
             Play.Teleport(new Vector3(6, 0, 22), 2);
             Assert.Equal(2f, player.speedMultiplyer);
             Assert.Equal(24f, follower.Agent.speed);
+            Host.Stick(0, 1);
+            Host.Run(24);
+            Host.Stick(0, 0);
+            Assert.Equal(2f, (player.transform.position.z - 22f) / walked, 2);
 
-            Host.Run(302);
+            Host.Run(278);
             Assert.Equal(1f, player.speedMultiplyer);
             Assert.Equal(12f, follower.Agent.speed);
         }

@@ -27,38 +27,25 @@ namespace Game.Tests
         [Fact]
         public void Title_loads_the_saved_level_and_tapping_start_begins_it()
         {
-            Play.Boot(level: 1);
+            Play.Boot(level: 7);
 
             var title = Object.FindObjectOfType<MainTitle>();
-            Assert.Equal(new[] { "MainTitle", "Level2" }, Engine.LoadedScenes);
-            Assert.Equal("1F", title.levelProgress.startLevel.text);
-            Assert.Equal("5F", title.levelProgress.endLevel.text);
-            Assert.Equal(100f, title.levelProgress.character.anchoredPosition.x);
+            Assert.Equal(new[] { "MainTitle", "Level8" }, Engine.LoadedScenes);
+            Assert.Equal("6F", title.levelProgress.startLevel.text);
+            Assert.Equal("10F", title.levelProgress.endLevel.text);
+            Assert.Equal(200f, title.levelProgress.character.anchoredPosition.x);
             Assert.False(title.mCamera.gameObject.activeSelf);
             Assert.False(GameManager.GameRunning);
 
             Assert.True(Host.Tap("btnStartGame"));
             Host.Run(1);
 
-            Assert.Equal(new[] { "Level2" }, Engine.LoadedScenes);
+            Assert.Equal(new[] { "Level8" }, Engine.LoadedScenes);
             Assert.True(GameManager.GameRunning);
             Assert.True(GameManager.CanAutoStartGame);
             Assert.Equal(PlayerController.EPlayerState.Normal, GameManager.Instance.player.State);
-            Assert.Equal("2", UIManager.Instance.mainUI.gameLevel.text);
+            Assert.Equal("8", UIManager.Instance.mainUI.gameLevel.text);
             Play.NoErrors();
-        }
-
-        [Fact]
-        public void Level_progress_places_the_marker_within_its_five_floors()
-        {
-            Play.Boot();
-            var progress = Object.FindObjectOfType<LevelProgress>();
-
-            progress.Setup(8, 6, 10);
-
-            Assert.Equal("6F", progress.startLevel.text);
-            Assert.Equal("10F", progress.endLevel.text);
-            Assert.Equal(200f, progress.character.anchoredPosition.x);
         }
 
         [Fact]
