@@ -68,10 +68,8 @@ namespace Example
 
         private static GameObject Ui(string name, Transform parent, Vector2 position = default)
         {
-            var go = new GameObject(name);
+            var go = Go(name, parent, position);
             go.AddComponent<RectTransform>();
-            if (parent != null) go.transform.SetParent(parent, false);
-            go.transform.localPosition = position;
             return go;
         }
 

@@ -28,23 +28,17 @@ namespace Lab5Games
     /// </summary>
     public class MonoSingletonBase<T> : MonoBehaviour where T : MonoBehaviour, new()
     {
-        private static T _instance;
-
         public static T Instance
         {
             get
             {
-                if (_instance == null)
+                var instance = Singleton<T>.Instance;
+                if (instance == null)
                 {
-                    _instance = FindObjectOfType<T>();
+                    instance = new GameObject(typeof(T).Name).AddComponent<T>();
                 }
 
-                if (_instance == null)
-                {
-                    _instance = new GameObject(typeof(T).Name).AddComponent<T>();
-                }
-
-                return _instance;
+                return instance;
             }
         }
     }

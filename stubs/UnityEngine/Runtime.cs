@@ -4,29 +4,27 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Text.Json;
 
 namespace UnityEngine
 {
     public static class Time
     {
-        private static float s_TimeScale = 1f;
         public static float deltaTime { get; private set; }
         public static float time { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
         public static int frameCount { get; private set; }
-        public static float timeScale { get => s_TimeScale; set => s_TimeScale = value; }
+        public static float timeScale { get; set; } = 1f;
 
         internal static void Advance(float frameTime)
         {
             frameCount++;
-            deltaTime = frameTime * s_TimeScale;
+            deltaTime = frameTime * timeScale;
             time += deltaTime;
             realtimeSinceStartup += frameTime;
         }
 
-        internal static void Reset() { s_TimeScale = 1f; deltaTime = time = realtimeSinceStartup = 0f; frameCount = 0; }
+        internal static void Reset() { timeScale = 1f; deltaTime = time = realtimeSinceStartup = 0f; frameCount = 0; }
     }
 
     public static class Application
@@ -76,10 +74,8 @@ namespace UnityEngine
         {
             foreach (var prop in element.EnumerateObject())
             {
-                FieldInfo field = null;
-                for (var t = target.GetType(); t != null && field == null; t = t.BaseType)
-                    field = t.GetField(prop.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (field == null || !(field.IsPublic || field.IsDefined(typeof(SerializeField)))) continue;
+                var field = Engine.SerializedFields(target.GetType()).FirstOrDefault(f => f.Name == prop.Name);
+                if (field == null) continue;
                 field.SetValue(target, Read(prop.Value, field.FieldType));
             }
         }
