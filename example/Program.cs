@@ -18,11 +18,11 @@ namespace Example
                 if (words.Length == 0) continue;
                 switch (words[0])
                 {
-                    case "stick" when words.Length == 3:
-                        if (!Host.Stick(Number(words[1]), Number(words[2]))) Console.WriteLine("no joystick in this scene");
+                    case "stick" when words.Length == 3 && Number(words[1], out var x) && Number(words[2], out var y):
+                        if (!Host.Stick(x, y)) Console.WriteLine("no joystick in this scene");
                         break;
-                    case "run" when words.Length == 2:
-                        Host.Run(int.Parse(words[1]));
+                    case "run" when words.Length == 2 && int.TryParse(words[1], out var frames):
+                        Host.Run(frames);
                         break;
                     case "tap" when words.Length == 2:
                         if (!Host.Tap(words[1])) Console.WriteLine($"no active button {words[1]}");
@@ -39,6 +39,7 @@ namespace Example
             }
         }
 
-        private static float Number(string word) => float.Parse(word, CultureInfo.InvariantCulture);
+        private static bool Number(string word, out float value) =>
+            float.TryParse(word, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
     }
 }

@@ -161,6 +161,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void An_obstacle_behind_the_player_does_not_hide_him()
+        {
+            Play.StartLevel();
+            var patrol = Play.Find<EnemyGroup>("EnemyGroupB");
+
+            Play.Teleport(new Vector3(9.5f, 0, 60), 2);
+
+            Assert.IsType<EnemyFight>(patrol.behaviorSystem.Active);
+        }
+
+        [Fact]
         public void A_stronger_player_wins_the_battle()
         {
             var player = Play.StartLevel();
@@ -175,6 +186,7 @@ namespace Game.Tests
             Assert.Equal(1, player.FollowerCount);
             Assert.Equal(0, guard.EnemyCount);
             Assert.All(enemies, e => Assert.True(e == null));
+            Assert.All(enemies, e => Assert.Equal(EnemyController.EEnemyState.Dead, e.State));
             Assert.Equal(PlayerController.EPlayerState.Normal, player.State);
             Assert.False(player.states.onFight);
             Assert.IsType<FollowerFollow>(player.Followers[0].behaviorSystem.Active);

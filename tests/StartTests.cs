@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using ByteDance.Union;
 using Example;
@@ -22,6 +23,19 @@ namespace Game.Tests
             Assert.NotNull(MelravanAdsManager.Instance.fullscreenAd);
             Assert.Equal(new[] { "MainTitle", "Level1" }, Engine.LoadedScenes);
             Play.NoErrors();
+        }
+
+        [Fact]
+        public void The_example_answers_a_word_that_is_not_a_number_with_its_commands()
+        {
+            Engine.Reset();
+            var output = new StringWriter();
+            System.Console.SetOut(output);
+            System.Console.SetIn(new StringReader("run x\nstick a 1\nquit\n"));
+
+            Program.Main();
+
+            Assert.Equal(2, output.ToString().Split("commands: stick X Y").Length - 1);
         }
 
         [Fact]
@@ -78,6 +92,10 @@ namespace Game.Tests
 
             Host.Tap("btnRealName");
             Host.Tap("btnDeviceInfo");
+            var answer = new Answer();
+            var sdk = Object.FindObjectOfType<InitMelravan>();
+            sdk.RealNameVerified(answer);
+            sdk.GetDeviceRealNameVerifiedInfo(answer);
             LightGameSdkHelper.LightGameSDK.TriggerAntiAddiction(new LGAntiAddictionGlobalResult
             {
                 Errno = LGAntiAddictionGlobalResult.CODE_ANTI_PRE_REMINDER, ErrMsg = "reminder", CanPlayTime = 1,
@@ -88,7 +106,15 @@ namespace Game.Tests
             Assert.Contains("get device Verified info OnFail:-1", output);
             Assert.Contains("Toast: TriggerAntiAddiction", output);
             Assert.Contains("前置提醒：游戏时常还剩1min", output);
+            Assert.Equal(2, answer.Fails);
             Play.NoErrors();
+        }
+
+        private class Answer : ILGRealNameVerifiedCallback, ILGDeviceRealNameVerifiedInfoCallback
+        {
+            public int Fails;
+
+            public void OnFail(LGSDKBaseResult result) => Fails++;
         }
     }
 }

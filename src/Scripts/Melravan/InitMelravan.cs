@@ -16,6 +16,8 @@ public class InitMelravan : MonoBehaviour
         string channel = "jrtt";
         
         
+        //3.SDK 初始化回调（需要在初始化 SDK 之前添加监听）
+        ByteDance.Union.LightGameSdkHelper.LightGameSDK.AddSdkInitCallback(new SdkInitCallback(gameObject));
         LightGameSDK.Init(new LightGameConfig.Builder()
             .AppID(appID)
             .AppName("熊猫溜溜溜_android")
@@ -34,8 +36,6 @@ public class InitMelravan : MonoBehaviour
         );
         //2.设置 SDK 通用自定义隐私屏回调
         ByteDance.Union.LightGameSdkHelper.LightGameSDK.SetPrivacyPolicyCallback(new LGPrivacyPolicyCallback());
-        //3.SDK 初始化回调（需要在初始化 SDK 之前添加监听）
-        ByteDance.Union.LightGameSdkHelper.LightGameSDK.AddSdkInitCallback(new SdkInitCallback(gameObject));
         //4.防沉迷注册
         ByteDance.Union.LightGameSdkHelper.LightGameSDK.SetAntiAddictionGlobalCallback(new LGAntiAddiGlobalCallback());
         ApmAgent.Init();
@@ -45,13 +45,13 @@ public class InitMelravan : MonoBehaviour
 
     public void RealNameVerified(ILGRealNameVerifiedCallback verifiedCallback)
     {
-        ByteDance.Union.LightGameSdkHelper.LightGameSDK.RealNameVerified(new RealNameVerifiedCallback());
+        ByteDance.Union.LightGameSdkHelper.LightGameSDK.RealNameVerified(verifiedCallback ?? new RealNameVerifiedCallback());
     }
 
 
     public void GetDeviceRealNameVerifiedInfo(ILGDeviceRealNameVerifiedInfoCallback verifiedCallback)
     {
-         ByteDance.Union.LightGameSdkHelper.LightGameSDK.GetDeviceRealNameVerifiedInfo(new DeviceRealNameVerifiedInfoCallback());
+         ByteDance.Union.LightGameSdkHelper.LightGameSDK.GetDeviceRealNameVerifiedInfo(verifiedCallback ?? new DeviceRealNameVerifiedInfoCallback());
     }
 
 

@@ -62,7 +62,7 @@ namespace EvnoLor.UI
 		}
 
 
-		private void Start()
+		private void OnEnable()
 		{
 			if (showing)
 			{

@@ -54,6 +54,7 @@ namespace EvnoLor.Battle
         {
             if (system == null || system.player == null) return;
             if (pfbVFx == null) return;
+            if (_instance != null) UnityEngine.Object.Destroy(_instance);
 
             _instance = UnityEngine.Object.Instantiate(pfbVFx, system.player.transform.position + positionOffsetWithPlayer, Quaternion.identity);
             _instance.name = pfbVFx.name + "[Timeline]";

@@ -65,7 +65,7 @@ namespace EvnoLor
 
         public void Die(float destoryTime)
         {
-            State = EEnemyState.None;
+            State = EEnemyState.Dead;
             _agent.enabled = false;
             _collider.enabled = false;
             anim.SetTrigger(Globals.ANIM_PARMETER_DEAD);

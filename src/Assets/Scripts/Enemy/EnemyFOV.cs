@@ -49,7 +49,7 @@ namespace EvnoLor
                         if (Vector3.Angle(forward, direction) < fovAngle * 0.5f)
                         {
                             Ray ray = new Ray(transform.position, direction.normalized);
-                            if (Physics.Raycast(ray, fovLength, obstacleLayer) == false)
+                            if (Physics.Raycast(ray, direction.magnitude, obstacleLayer) == false)
                             {
                                 return true;
                             }

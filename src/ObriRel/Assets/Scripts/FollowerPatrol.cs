@@ -41,7 +41,7 @@ namespace EvnoLor.Behaviors
 
         public override void OnEnd(BehaviorSystem system)
         {
-            
+            _idleWaiting = false;
         }
 
         public override void OnUpdate(BehaviorSystem system, float deltaTime)
@@ -83,6 +83,7 @@ namespace EvnoLor.Behaviors
 
         private void GoToNextWaypoint(UTimer uTimer)
         {
+            if (!_idleWaiting) return;
             _idleWaiting = false;
             _waypointId++;
             if (_waypointId == waypointSystem.PointSize)

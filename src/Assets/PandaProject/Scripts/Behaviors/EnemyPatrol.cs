@@ -54,6 +54,7 @@ namespace EvnoLor.Behaviors
 
         public override void OnEnd(BehaviorSystem system)
         {
+            _idleWaiting = false;
             _enemyGroup.Agent.enabled = false;
             FOV.gameObject.SetActive(false);
         }
@@ -112,6 +113,10 @@ namespace EvnoLor.Behaviors
 
         private void GoToNextWaypoint(UTimer uTimer)
         {
+            if (!_idleWaiting)
+            {
+                return;
+            }
             _idleWaiting = false;
             ++_waypointId;
             if (_waypointId == waypointSystem.PointSize)
