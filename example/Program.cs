@@ -40,6 +40,6 @@ namespace Example
         }
 
         private static bool Number(string word, out float value) =>
-            float.TryParse(word, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
+            float.TryParse(word, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out value);
     }
 }
