@@ -287,7 +287,7 @@ namespace Example
             // Managers
             var gameManager = Go("GameManager").AddComponent<GameManager>();
             gameManager.levels = Asset<LevelReferences>("levels.json");
-            gameManager.rewardCalcuator = Asset<RewardCalcuator>("rewards.json");
+            gameManager.rewardCalcuator = Asset<RewardCalculator>("rewards.json");
             var battleGo = Go("BattleSystem");
             var director = battleGo.AddComponent<PlayableDirector>();
             director.playableAsset = BattleTimeline(battleVfx);
@@ -325,7 +325,7 @@ namespace Example
             return follower;
         }
 
-        private static T Shop<T>(string name, float x, int coinsRequired) where T : EnvShopSnesor, new()
+        private static T Shop<T>(string name, float x, int coinsRequired) where T : EnvShopSensor, new()
         {
             var shop = Trigger<T>(name, new Vector3(x, 0, 22), new Vector3(4, 3, 2));
             shop.coinsRequired = coinsRequired;
@@ -421,7 +421,7 @@ namespace Example
 
             var manager = Go("GameEndManager").AddComponent<GameEndManager>();
             manager.levels = Asset<LevelReferences>("levels.json");
-            manager.rewardCalcuator = Asset<RewardCalcuator>("rewards.json");
+            manager.rewardCalcuator = Asset<RewardCalculator>("rewards.json");
             manager.pfbTrunk = trunk;
             manager.cameraFollow = cameraFollow.transform;
             manager.virtualCam = virtualCamera;

@@ -21,7 +21,7 @@ namespace Game.Tests
         {
             Engine.Reset();
             GameManager.GameRunning = GameManager.CanAutoStartGame = false;
-            GameManager.CurrentLevelId = GameEndManager.INIT_REWARD_ID = GameEndManager.INIT_PLYER_COINS = 0;
+            GameManager.CurrentLevelId = GameEndManager.INIT_REWARD_ID = GameEndManager.INIT_PLAYER_COINS = 0;
             GameEndManager.INIT_VALUE = GameEndManager.INIT_GET_VALUE = 0;
             PlayerPrefs.SetInt(Globals.PLAYERPREFS_LEVEL, level);
             PlayerPrefs.SetInt(Globals.PLAYERPREFS_COIN, coins);

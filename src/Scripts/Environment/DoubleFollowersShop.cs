@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace EvnoLor
 {
-	public class DoubleFollowersShop : EnvShopSnesor
+	public class DoubleFollowersShop : EnvShopSensor
 	{	
 		public FollowerController prefab;
 		

@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace EvnoLor
 {
-	public class IncreaseFollowersShop : EnvShopSnesor
+	public class IncreaseFollowersShop : EnvShopSensor
 	{	
 		public int numOfSpawned = 1;
 		public FollowerController prefab;

@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace EvnoLor
 {
-	public class InvisibleShop : EnvShopSnesor
+	public class InvisibleShop : EnvShopSensor
 	{
 		public float duration = 5.0f;
 		public Material material;

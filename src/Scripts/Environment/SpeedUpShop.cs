@@ -4,7 +4,7 @@ using UnityEngine.Playables;
 
 namespace EvnoLor
 {
-	public class SpeedUpShop : EnvShopSnesor
+	public class SpeedUpShop : EnvShopSensor
 	{
 		public float duration = 5.0f;
 

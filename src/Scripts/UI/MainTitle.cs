@@ -17,7 +17,7 @@ namespace EvnoLor.UI
         public void TabToStart()
         {
             SceneManager.UnloadSceneAsync("MainTitle");
-            Singleton<GameManager>.Instance.StarGame();
+            Singleton<GameManager>.Instance.StartGame();
             GameManager.CanAutoStartGame = true;
         }
         

@@ -31,7 +31,7 @@ namespace EvnoLor.UI
         }
 
 
-        public void SetCointCounter(int number)
+        public void SetCoinCounter(int number)
         {
             coinCounter.SetText(number.ToString());
         }
@@ -47,7 +47,7 @@ namespace EvnoLor.UI
         private void Start()
         {
             int playerCoins = PlayerPrefs.GetInt("coin", 0);
-            SetCointCounter(playerCoins);
+            SetCoinCounter(playerCoins);
         }
     }
 }

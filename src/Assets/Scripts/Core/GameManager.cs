@@ -13,7 +13,7 @@ namespace EvnoLor
     {
         #region Parameters
         public LevelReferences levels;
-        public RewardCalcuator rewardCalcuator;
+        public RewardCalculator rewardCalcuator;
 
         public float sceneSwitchDuration = 1.5f;
         #endregion
@@ -52,7 +52,7 @@ namespace EvnoLor
         #endregion
 
         #region Public Methods
-        public void StarGame()
+        public void StartGame()
         {
             player = FindObjectOfType<PlayerController>();
             followers = new List<FollowerController>(FindObjectsOfType<FollowerController>());
@@ -99,7 +99,7 @@ namespace EvnoLor
         private void PrepareGameEndData()
         {
             GameEndManager.INIT_REWARD_ID = PlayerPrefs.GetInt(Globals.PLAYERPREFS_REWARD_ID, 0);
-            GameEndManager.INIT_PLYER_COINS = PlayerCoins;
+            GameEndManager.INIT_PLAYER_COINS = PlayerCoins;
             GameEndManager.INIT_VALUE = PlayerPrefs.GetInt(Globals.PLAYERPREFS_FOLLOWER, 0);
             GameEndManager.INIT_GET_VALUE = player.Level;
         }
@@ -115,16 +115,16 @@ namespace EvnoLor
 
             int getCoins = 0;
             int rewardId = PlayerPrefs.GetInt(Globals.PLAYERPREFS_REWARD_ID, 0);
-            RewardCalcuator.RewardData rewardData = rewardCalcuator.GetRewardData(rewardId);
+            RewardCalculator.RewardData rewardData = rewardCalcuator.GetRewardData(rewardId);
             while (finalFollowers >= rewardData.gateValue)
             {
-                int calcuateValue = (int)rewardCalcuator.Calcuate(rewardId);
-                getCoins += calcuateValue;
+                int calculateValue = (int)rewardCalcuator.Calculate(rewardId);
+                getCoins += calculateValue;
                 finalFollowers -= rewardData.gateValue;
                 rewardId++;
                 rewardData = rewardCalcuator.GetRewardData(rewardId);
 
-                DebugEx.Log(ELogType.Log, $"getCoins= {calcuateValue}, accCoins= {getCoins}, newRewardId= {rewardId}.");
+                DebugEx.Log(ELogType.Log, $"getCoins= {calculateValue}, accCoins= {getCoins}, newRewardId= {rewardId}.");
             }
 
             PlayerPrefs.SetInt(Globals.PLAYERPREFS_FOLLOWER, finalFollowers);
@@ -169,11 +169,11 @@ namespace EvnoLor
         {
             if (CanAutoStartGame)
             {
-                this.StarGame();
+                this.StartGame();
             }
 
             UI.UIManager.Instance.mainUI.gameLevel.SetText(Convert.ToString(CurrentLevelId + 1));
-            UI.UIManager.Instance.mainUI.SetCointCounter(_playerCoins);
+            UI.UIManager.Instance.mainUI.SetCoinCounter(_playerCoins);
         }
         #endregion
     }

@@ -5,12 +5,12 @@ namespace EvnoLor
     public static class Globals
     {
         #region Animator Parameter
-        public const string ANIM_PARMETER_MOVE = "move";
-        public const string ANIM_PARMETER_ATTACK = "attack";
-        public const string ANIM_PARMETER_JUMP = "jump";
-        public const string ANIM_PARMETER_DEAD = "dead";
-        public const string ANIM_PARMETER_THROW = "throw";
-        public const string ANIM_PARMETER_VICTORY = "victory";
+        public const string ANIM_PARAMETER_MOVE = "move";
+        public const string ANIM_PARAMETER_ATTACK = "attack";
+        public const string ANIM_PARAMETER_JUMP = "jump";
+        public const string ANIM_PARAMETER_DEAD = "dead";
+        public const string ANIM_PARAMETER_THROW = "throw";
+        public const string ANIM_PARAMETER_VICTORY = "victory";
 
         #endregion
 

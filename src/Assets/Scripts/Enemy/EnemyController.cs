@@ -37,7 +37,7 @@ namespace EvnoLor
         public void Init()
         {
             _collider = GetComponent<Collider>();
-            SetupAgnet();
+            SetupAgent();
             SetupAnimator();
         }
 
@@ -46,7 +46,7 @@ namespace EvnoLor
             anim.applyRootMotion = false;
         }
 
-        private void SetupAgnet()
+        private void SetupAgent()
         {
             _agent = GetComponent<NavMeshAgent>();
             _agent.enabled = false;
@@ -60,19 +60,19 @@ namespace EvnoLor
         public void Fight()
         {
             State = EEnemyState.Fight;
-            anim.SetBool(Globals.ANIM_PARMETER_ATTACK, true);
+            anim.SetBool(Globals.ANIM_PARAMETER_ATTACK, true);
         }
 
-        public void Die(float destoryTime)
+        public void Die(float destroyTime)
         {
             State = EEnemyState.Dead;
             _agent.enabled = false;
             _collider.enabled = false;
-            anim.SetTrigger(Globals.ANIM_PARMETER_DEAD);
+            anim.SetTrigger(Globals.ANIM_PARAMETER_DEAD);
 
-            if (destoryTime >= 0)
+            if (destroyTime >= 0)
             {
-                Destroy(gameObject, destoryTime);
+                Destroy(gameObject, destroyTime);
             }
         }
         #endregion

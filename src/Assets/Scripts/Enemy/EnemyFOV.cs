@@ -66,7 +66,7 @@ namespace EvnoLor
             Mesh mesh = new Mesh();
 
             List<Vector3> vertices = new List<Vector3>();
-            List<int> tringles = new List<int>();
+            List<int> triangles = new List<int>();
             List<Vector2> uv = new List<Vector2>();
 
             vertices.Add(Vector3.zero);
@@ -88,16 +88,16 @@ namespace EvnoLor
 
                 if (index > 0)
                 {
-                    tringles.Add(0);
-                    tringles.Add(index + 1);
-                    tringles.Add(index);
+                    triangles.Add(0);
+                    triangles.Add(index + 1);
+                    triangles.Add(index);
                 }
 
                 ++index;
             }
 
             mesh.vertices = vertices.ToArray();
-            mesh.triangles = tringles.ToArray();
+            mesh.triangles = triangles.ToArray();
             mesh.uv = uv.ToArray();
             mesh.RecalculateNormals();
 

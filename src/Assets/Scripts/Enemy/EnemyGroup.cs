@@ -72,7 +72,7 @@ namespace EvnoLor
             }
         }
 
-        public void DestoryEnemies(int count, float characterDestroyTime)
+        public void DestroyEnemies(int count, float characterDestroyTime)
         {
             while (count > 0)
             {

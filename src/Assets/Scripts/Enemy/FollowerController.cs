@@ -83,7 +83,7 @@ namespace EvnoLor
             _agent.isStopped = true;
             _agent.enabled = false;
             _collider.enabled = false;
-            anim.SetTrigger(Globals.ANIM_PARMETER_DEAD);
+            anim.SetTrigger(Globals.ANIM_PARAMETER_DEAD);
 
             if (destroyTime >= 0)
             {

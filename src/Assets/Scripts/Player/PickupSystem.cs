@@ -22,7 +22,7 @@ namespace EvnoLor
         private PlayerController _player;
         #endregion
 
-        #region Private Propertie - Key Moving
+        #region Private Properties - Key Moving
         private Vector3 _keyStart;
         private Vector3 _keyTarget;
         private float _keyMoveDuration;
@@ -56,7 +56,7 @@ namespace EvnoLor
             if (key != null)
             {
                 _player.ToggleInput(false);
-                anim.SetTrigger(Globals.ANIM_PARMETER_THROW);
+                anim.SetTrigger(Globals.ANIM_PARAMETER_THROW);
 
                 _keyStart = key.transform.position;
                 _keyTarget = target;

@@ -55,7 +55,7 @@ namespace EvnoLor
         public int FollowerCount { get { return _followers.Count; } }
         #endregion
 
-        #region Private Propertoes
+        #region Private Properties
         private List<FollowerController> _followers = new List<FollowerController>();
 
         private CharacterController _controller;
@@ -144,7 +144,7 @@ namespace EvnoLor
 
         private void HandleAnimationsOnNormal()
         {
-            anim.SetFloat(Globals.ANIM_PARMETER_MOVE, inputs.moveAmout * speedMultiplyer);
+            anim.SetFloat(Globals.ANIM_PARAMETER_MOVE, inputs.moveAmout * speedMultiplyer);
         }
 
         public void ForEach(FollowerAction action)
@@ -166,8 +166,8 @@ namespace EvnoLor
                 followerFollow.SetSpeed(speedMultiplyer);
             }
 
-            newFollower.anim.SetTrigger(Globals.ANIM_PARMETER_JUMP);
-            anim.SetTrigger(Globals.ANIM_PARMETER_JUMP);
+            newFollower.anim.SetTrigger(Globals.ANIM_PARAMETER_JUMP);
+            anim.SetTrigger(Globals.ANIM_PARAMETER_JUMP);
             levelDisplay.Show();
             levelDisplay.SetLevel(Level, true);
 
@@ -221,7 +221,7 @@ namespace EvnoLor
 
             _controller.enabled = false;
 
-            anim.SetTrigger(Globals.ANIM_PARMETER_DEAD);
+            anim.SetTrigger(Globals.ANIM_PARAMETER_DEAD);
         }
 
         public void ToggleInput(bool isOn)

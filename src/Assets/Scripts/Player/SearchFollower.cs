@@ -12,7 +12,7 @@ namespace EvnoLor
         public float searchDistance = 5.0f;
         #endregion
 
-        #region Private Propertoes
+        #region Private Properties
         private PlayerController _player;
 
         private Collider[] _hits = new Collider[10];

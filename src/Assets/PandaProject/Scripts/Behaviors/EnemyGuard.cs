@@ -35,7 +35,7 @@ namespace EvnoLor.Behaviors
         private bool _rotForward = true;
 
         //gen
-        private bool _idleWating;
+        private bool _idleWaiting;
 
         //gen
         private float _rotTimer;
@@ -50,10 +50,10 @@ namespace EvnoLor.Behaviors
         {
             base.OnStart(system);
 
-            _idleWating = false;
+            _idleWaiting = false;
             if (rotateAngle == 0f || rotateTime == 0f)
             {
-                _idleWating = true;
+                _idleWaiting = true;
             }
             _rotForward = true;
             _rotTimer = 0f;
@@ -77,7 +77,7 @@ namespace EvnoLor.Behaviors
 
         public override void OnUpdate(BehaviorSystem system, float deltaTime)
         {
-            if (!_idleWating)
+            if (!_idleWaiting)
             {
                 if (_rotForward)
                 {
@@ -95,7 +95,7 @@ namespace EvnoLor.Behaviors
 
                 if (t == 1f || t == 0f)
                 {
-                    _idleWating = true;
+                    _idleWaiting = true;
                     if (idleTime > 0f)
                     {
                         UTimer.CreateTask(KeepRotation, idleTime);
@@ -117,7 +117,7 @@ namespace EvnoLor.Behaviors
 
         private void KeepRotation(UTimer uTimer)
         {
-            _idleWating = false;
+            _idleWaiting = false;
             _rotForward = !_rotForward;
             _rotTimer = _rotForward ? 0f : rotateTime;
         }
@@ -127,7 +127,7 @@ namespace EvnoLor.Behaviors
             _enemyGroup.ForEach(x =>
             {
                 //依据当前move bool值判定动画
-                x.anim.SetFloat("move", _idleWating ? 0f : 1f);
+                x.anim.SetFloat("move", _idleWaiting ? 0f : 1f);
             });
         }
     }

@@ -18,7 +18,7 @@ namespace EvnoLor.GameEnd
         #region Static_Data
         public static int INIT_REWARD_ID;
 
-        public static int INIT_PLYER_COINS = 0;
+        public static int INIT_PLAYER_COINS = 0;
 
         public static int INIT_VALUE = 0;
 
@@ -66,7 +66,7 @@ namespace EvnoLor.GameEnd
         /// </summary>
         private int _needTrunks;
 
-        public RewardCalcuator rewardCalcuator;
+        public RewardCalculator rewardCalcuator;
 
         public Transform cameraFollow;
 
@@ -230,7 +230,7 @@ namespace EvnoLor.GameEnd
                 if (remainingValue == 0)
                 {
                     //获取礼品，并且计算下一个门值
-                    int get_coins = (int)rewardCalcuator.Calcuate(rewardId);
+                    int get_coins = (int)rewardCalcuator.Calculate(rewardId);
                     accCoins += get_coins;
                     GUI.txtCoin.SetText(Convert.ToString(initCoins + accCoins));
                     //把资源给树干
@@ -263,7 +263,7 @@ namespace EvnoLor.GameEnd
             rewardId = INIT_REWARD_ID;
             initValue = INIT_VALUE;
             getValue = INIT_GET_VALUE;
-            initCoins = INIT_PLYER_COINS;
+            initCoins = INIT_PLAYER_COINS;
         }
 
         // Start is called before the first frame update

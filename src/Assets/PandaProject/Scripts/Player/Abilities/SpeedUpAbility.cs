@@ -11,7 +11,7 @@ namespace EvnoLor.Player.Abilities
         /// <summary>
         /// default speed multiplyer
         /// </summary>
-        public const float DEFAULT_SPEED_MULITPLYER = 1.0f;
+        public const float DEFAULT_SPEED_MULTIPLYER = 1.0f;
         public const float NEW_SPEED_MULTIPLYER = 2f;
 
         public SpeedUpAbility(float duration, PlayableAsset playableAsset): base(playableAsset)
@@ -28,12 +28,12 @@ namespace EvnoLor.Player.Abilities
         public override void OnEnd()
         {
             base.OnEnd();
-            player.speedMultiplyer = DEFAULT_SPEED_MULITPLYER;
+            player.speedMultiplyer = DEFAULT_SPEED_MULTIPLYER;
             player.ForEach(x =>
             {
                 //已完成加速以恢复
                 var behav = x.behaviorSystem.Active as FollowerFollow;
-                behav?.SetSpeed(DEFAULT_SPEED_MULITPLYER);
+                behav?.SetSpeed(DEFAULT_SPEED_MULTIPLYER);
             });
         }
 

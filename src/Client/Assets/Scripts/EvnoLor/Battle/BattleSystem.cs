@@ -46,7 +46,7 @@ namespace EvnoLor.Battle
                 DebugEx.Log((Lab5Games.ELogType)3, "BattleSystem: Player victory.");
 
                 player.DestroyFollowers(enemyGroup.Level, characterDestroyTime);
-                enemyGroup.DestoryEnemies(enemyGroup.EnemyCount, characterDestroyTime);
+                enemyGroup.DestroyEnemies(enemyGroup.EnemyCount, characterDestroyTime);
                 player.levelDisplay.SetLevel(player.Level);
                 enemyGroup.levelDisplay.SetLevel(0, animate: false);
                 player.WinFight();
@@ -60,7 +60,7 @@ namespace EvnoLor.Battle
                     .Lerp(0, enemyGroup.EnemyCount, (float)remainDiff / enemyGroup.Level));
                 
                 player.DestroyFollowers(player.FollowerCount, characterDestroyTime);
-                enemyGroup.DestoryEnemies(enemyGroup.EnemyCount - keepCount, characterDestroyTime);
+                enemyGroup.DestroyEnemies(enemyGroup.EnemyCount - keepCount, characterDestroyTime);
                 player.levelDisplay.SetLevel(0, animate: false);
                 enemyGroup.levelDisplay.SetLevel(remainDiff, animate: false);
                 

@@ -5,7 +5,7 @@ using UnityEngine;
 namespace EvnoLor.GameEnd
 {
     [CreateAssetMenuAttribute]
-    public class RewardCalcuator : ScriptableObject
+    public class RewardCalculator : ScriptableObject
     {
 
         [Serializable]
@@ -23,7 +23,7 @@ namespace EvnoLor.GameEnd
 
         public int Step { get => _step;}
 
-        public float Calcuate(float reward_id)
+        public float Calculate(float reward_id)
         {
             return Mathf.RoundToInt(Mathf.Sqrt(reward_id)) * 0.2f * (reward_id * 5f) + 5f;
         }

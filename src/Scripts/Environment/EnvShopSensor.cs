@@ -7,7 +7,7 @@ using UnityEngine.Playables;
 
 namespace EvnoLor
 {
-	public abstract class EnvShopSnesor : SimpleTriggerSensor
+	public abstract class EnvShopSensor : SimpleTriggerSensor
 	{
 		public PlayableAsset playableAsset;
 		public Transform shopMaster;
@@ -44,7 +44,7 @@ namespace EvnoLor
 				int value = Singleton<GameManager>.Instance.PlayerCoins - coinsRequired;
 				Singleton<GameManager>.Instance.PlayerCoins = value;
 				
-				Singleton<UIManager>.Instance.mainUI.SetCointCounter(value);
+				Singleton<UIManager>.Instance.mainUI.SetCoinCounter(value);
 				Singleton<UIManager>.Instance.uiEffects.PlayCoinsChangingEffects(
 					Convert.ToString(-coinsRequired), shopMaster.position);
 				return true;
