@@ -25,7 +25,7 @@ namespace EvnoLor.UI
         private void LoadLevel()
         {
             // get level progress
-            int level = PlayerPrefs.GetInt("level", 0);
+            int level = PlayerPrefs.GetInt(Globals.PLAYERPREFS_LEVEL, 0);
             GameManager.CurrentLevelId = level;
             GameManager.CanAutoStartGame = false;
             var levelData = levels.GetLevelById(level);

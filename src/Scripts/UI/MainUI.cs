@@ -46,7 +46,7 @@ namespace EvnoLor.UI
         
         private void Start()
         {
-            int playerCoins = PlayerPrefs.GetInt("coin", 0);
+            int playerCoins = PlayerPrefs.GetInt(Globals.PLAYERPREFS_COIN, 0);
             SetCoinCounter(playerCoins);
         }
     }

@@ -162,7 +162,7 @@ namespace EvnoLor
         #region MonoBehaviour Functions
         private void Awake()
         {
-            _playerCoins = PlayerPrefs.GetInt("coin", 0);
+            _playerCoins = PlayerPrefs.GetInt(Globals.PLAYERPREFS_COIN, 0);
         }
 
         private void Start()

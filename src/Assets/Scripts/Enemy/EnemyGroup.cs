@@ -45,12 +45,7 @@ namespace EvnoLor
                 return a.Priority.CompareTo(b.Priority);
             });
 
-            EnemyAction action = enemy =>
-            {
-                enemy.Init();
-            };
-
-            ForEach(action);
+            ForEach(enemy => enemy.Init());
         }
 
         private void SetupAgent()

@@ -194,7 +194,7 @@ namespace EvnoLor
 
             states.onFight = true;
 
-            anim.SetBool("attack", true);
+            anim.SetBool(Globals.ANIM_PARAMETER_ATTACK, true);
 
             this.ForEach(x => x.Fight());
         }
@@ -205,13 +205,13 @@ namespace EvnoLor
 
             states.onFight = false;
 
-            anim.SetBool("attack", false);
+            anim.SetBool(Globals.ANIM_PARAMETER_ATTACK, false);
 
             this.ForEach(x =>
             {
                 x.Follow(this.transform);
 
-                x.anim.SetBool("attack", false);
+                x.anim.SetBool(Globals.ANIM_PARAMETER_ATTACK, false);
             });
         }
 

@@ -127,7 +127,7 @@ namespace EvnoLor.Behaviors
             _enemyGroup.ForEach(x =>
             {
                 //依据当前move bool值判定动画
-                x.anim.SetFloat("move", _idleWaiting ? 0f : 1f);
+                x.anim.SetFloat(Globals.ANIM_PARAMETER_MOVE, _idleWaiting ? 0f : 1f);
             });
         }
     }

@@ -131,7 +131,7 @@ namespace EvnoLor.Behaviors
             bool moving = _enemyGroup.Agent.velocity != Vector3.zero;
             _enemyGroup.ForEach(x =>
             {
-                x.anim.SetFloat("move", moving ? 1f : 0f);
+                x.anim.SetFloat(Globals.ANIM_PARAMETER_MOVE, moving ? 1f : 0f);
             });
         }
 

@@ -20,7 +20,7 @@ namespace EvnoLor.Behaviors
             _enemyGroup.ForEach(x =>
             {
                 //play victory animation
-                x.anim.SetTrigger("victory");
+                x.anim.SetTrigger(Globals.ANIM_PARAMETER_VICTORY);
 
                 Vector3 dir = (camPosition - x.transform.position).normalized;
                 dir.y = 0f;

@@ -19,12 +19,12 @@ namespace EvnoLor.Behaviors
             _follower.Agent.speed = moveSpeed;
             _follower.Agent.stoppingDistance = stopDistance;
             
-            _follower.anim.SetBool("attack",true);
+            _follower.anim.SetBool(Globals.ANIM_PARAMETER_ATTACK,true);
         }
 
         public override void OnEnd(BehaviorSystem system) 
         {
-            _follower.anim.SetBool("attack", false);
+            _follower.anim.SetBool(Globals.ANIM_PARAMETER_ATTACK, false);
         }
 
         public override void OnUpdate(BehaviorSystem system, float deltaTime)

@@ -59,7 +59,7 @@ namespace EvnoLor.Behaviors
         
         private void HandleAnimations()
         {
-            _follower.anim.SetFloat("move",_follower.Agent.velocity.normalized.magnitude);
+            _follower.anim.SetFloat(Globals.ANIM_PARAMETER_MOVE,_follower.Agent.velocity.normalized.magnitude);
         }
     }
 }

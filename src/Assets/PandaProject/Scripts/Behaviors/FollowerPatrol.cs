@@ -97,7 +97,7 @@ namespace EvnoLor.Behaviors
         private void HandleAnimations()
         {
             bool move = (_follower.Agent.velocity != Vector3.zero);
-            _follower.anim.SetFloat("move", move ? 1 : 0);
+            _follower.anim.SetFloat(Globals.ANIM_PARAMETER_MOVE, move ? 1 : 0);
         }
         
         private void Rotation(float deltaTime)

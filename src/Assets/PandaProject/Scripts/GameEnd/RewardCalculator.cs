@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace EvnoLor.GameEnd
 {
-    [CreateAssetMenuAttribute]
+    [CreateAssetMenu]
     public class RewardCalculator : ScriptableObject
     {
 

@@ -54,7 +54,7 @@ namespace EvnoLor.UI
             {
                 _running = true;
                 Restore();
-                var task = UTask.CreateTask(MoveTask(moveDuration), _ => { _running = false; });
+                UTask.CreateTask(MoveTask(moveDuration), _ => { _running = false; });
                 onMove.Invoke();
             }
         }

@@ -66,7 +66,7 @@ namespace EvnoLor.Battle
             var player = system.player;
             var enemies = system.enemyGroup;
 
-            float easedT = Easing.Function((Lab5Games.EEaseTypes)5).Invoke(t);
+            float easedT = Easing.Function(EEaseTypes.EaseOutCubic).Invoke(t);
             
             Vector3 targetPos = player.transform.position;
 

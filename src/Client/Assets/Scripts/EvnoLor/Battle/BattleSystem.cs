@@ -43,7 +43,7 @@ namespace EvnoLor.Battle
         {
             if(player.Level > enemyGroup.Level)
             {
-                DebugEx.Log((Lab5Games.ELogType)3, "BattleSystem: Player victory.");
+                DebugEx.Log(ELogType.Gameplay, "BattleSystem: Player victory.");
 
                 player.DestroyFollowers(enemyGroup.Level, characterDestroyTime);
                 enemyGroup.DestroyEnemies(enemyGroup.EnemyCount, characterDestroyTime);
@@ -53,7 +53,7 @@ namespace EvnoLor.Battle
             }
             else
             {
-                DebugEx.Log((Lab5Games.ELogType)3, "BattleSystem: Player defeat.");
+                DebugEx.Log(ELogType.Gameplay, "BattleSystem: Player defeat.");
 
                 var remainDiff = enemyGroup.Level - player.Level;
                 var keepCount = Mathf.CeilToInt(Mathf
